@@ -32,8 +32,8 @@ public class GameTests : System.IDisposable
     {
         game.transform.position = new Vector3(keys.Length > 0 ? 1.2f : 2, 0.5f, 0);
         Play(1, keys.Append(KeyCode.Space).ToArray());
-        GameObject bonus;
-        while ((bonus = GameObject.FindGameObjectWithTag("Bonus")) == null) Play(1, keys);
+        GameObject bonus = null;
+        for (int i = 0; i < 30 && (bonus = GameObject.FindGameObjectWithTag("Bonus")) == null; i++) Play(1, keys);
         return bonus.GetComponent<Rigidbody>();
     }
 
