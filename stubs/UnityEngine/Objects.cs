@@ -141,7 +141,7 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Scripts() => Object.FindObjectsOfType<MonoBehaviour>().ToList();
+        static MonoBehaviour[] Scripts() => Object.FindObjectsOfType<MonoBehaviour>();
 
         // Still enabled, active and in the scene after what ran before it.
         static bool Live(MonoBehaviour script) =>
