@@ -127,10 +127,11 @@ namespace UnityEngine
         // Runs that many frames of 0.02 s with the keys held, pressed at the first of them.
         public static void Run(IEnumerable<KeyCode> keys, int frames)
         {
+            var held = new HashSet<KeyCode>(keys.Where(k => k != KeyCode.None));
             for (int i = 0; i < frames; i++)
             {
-                Input.last = i == 0 ? new() : Input.held;
-                Input.held = new(keys.Where(k => k != KeyCode.None));
+                Input.last = i == 0 ? new() : held;
+                Input.held = held;
                 foreach (var script in Scripts().Where(s => !s.started && Live(s)))
                 {
                     script.started = true;

@@ -92,7 +92,7 @@ namespace UnityEngine
 
         static void Collide(GameObject one, GameObject other)
         {
-            foreach (var script in one.components.OfType<MonoBehaviour>().ToList()) script.Send("OnCollisionEnter", new Collision(other));
+            foreach (var script in one.components.OfType<MonoBehaviour>()) script.Send("OnCollisionEnter", new Collision(other));
         }
     }
 }
