@@ -81,9 +81,13 @@ public class GameTests : System.IDisposable
     [Fact]
     public void PiecesArePlacedAheadAndRemovedBehind()
     {
-        Game().transform.position = new Vector3(30, 0.5f, 0);
+        var game = Game();
+        game.transform.position = new Vector3(30, 0.5f, 0);
         Play(1);
         Assert.Equal(new[] { 21f, 42f }, Object.FindObjectsOfType<BG>().Select(b => b.transform.position.x));
+        game.goLastBG = null;
+        Play(1);
+        Assert.Contains(Object.FindObjectsOfType<BG>(), b => b.transform.position.x == 30);
     }
 
     [Fact]
@@ -100,6 +104,11 @@ public class GameTests : System.IDisposable
         Assert.InRange(lying, 3.2f, 3.3f);
         Play(20, KeyCode.Space);
         Assert.True(bonus.transform.position.y > lying + 0.3f);
+        var game = Game();
+        var cubes = new[] { 2.5f, 3.5f }.Select(y => Object.Instantiate(game.goCubeEmpty, new Vector3(5, y, 0), new Quaternion())).ToArray();
+        var stacked = new[] { 4.5f, 5.5f }.Select(x => Object.Instantiate(game.ArrayBonus[0], new Vector3(x, 4.25f, 0), new Quaternion()).GetComponent<Rigidbody>()).ToArray();
+        game.OnCollisionEnter(new Collision(cubes[0]));
+        Assert.All(stacked, b => Assert.Equal(4, b.velocity.y));
     }
 
     [Fact]

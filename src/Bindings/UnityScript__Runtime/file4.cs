@@ -76,7 +76,7 @@ public class Char : MonoBehaviour
             }
             if (goLastBG == null || goLastBG.transform.position.x - transform.position.x < 20)
             {
-                goLastBG = (GameObject)Instantiate(ArrayBG[UnityEngine.Random.Range(0, ArrayBG.Length)], new Vector3(goLastBG.transform.position.x + 21, 0, 0), transform.rotation);
+                goLastBG = (GameObject)Instantiate(ArrayBG[UnityEngine.Random.Range(0, ArrayBG.Length)], new Vector3(goLastBG == null ? transform.position.x : goLastBG.transform.position.x + 21, 0, 0), transform.rotation);
             }
             fLife -= 5 * Time.deltaTime;
             Vector3 vLifeScale = tLife.GetComponent<RectTransform>().localScale;
@@ -164,11 +164,11 @@ public class Char : MonoBehaviour
             GameObject[] objSetObjs = default(GameObject[]);
             var i = default(int);
             var tLast = default(Transform);
-            tLast = collision.transform;
             var hit = default(RaycastHit);
             objSetObjs = GameObject.FindGameObjectsWithTag("Bonus");
             for (i = 0; i <= objSetObjs.Length - 1; i++)
             {
+                tLast = collision.transform;
                 while (Physics.Raycast(tLast.transform.position, this.transform.up, out hit, 0.7f) && hit.transform.tag == "CubeEmpty")
                 {
                     tLast = hit.transform;
