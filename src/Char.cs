@@ -94,8 +94,7 @@ public class Char : MonoBehaviour
                 (GameObject.Find("CameraScary").GetComponent("Camera") as Camera).enabled = false;
             }
             txtPoints.text = "Points: " + iScore + " \n" + "Best: " + iBest + "\n" + "% Change: " + iDificult + "%\n" + "-\n" + "Chicken: " + iChicken + "/3\n" + "Bottle: " + iBottle + "/3\n" + "Popcorn: " + iPopcorn + "/3";
-            int iCombo = default(int);
-            iCombo = CheckCombo();
+            int iCombo = CheckCombo();
             ArrayCombo[0].active = iCombo == 1;
             ArrayCombo[1].active = iCombo == 2;
             ArrayCombo[2].active = iCombo == 3;
@@ -150,8 +149,7 @@ public class Char : MonoBehaviour
         }
         if (collision.transform.tag == "Cube")
         {
-            GameObject goLast = null;
-            goLast = (GameObject)Instantiate(ArrayBonus[UnityEngine.Random.RandomRange(0, 3)], collision.transform.position + new Vector3(0, 1, 0), transform.rotation);
+            GameObject goLast = (GameObject)Instantiate(ArrayBonus[UnityEngine.Random.RandomRange(0, 3)], collision.transform.position + new Vector3(0, 1, 0), transform.rotation);
             goLast.GetComponent<Rigidbody>().velocity = new Vector3(transform.GetComponent<Rigidbody>().velocity.x, 4, 0);
             Vector3 vAngular = goLast.GetComponent<Rigidbody>().angularVelocity;
             vAngular.z = -transform.GetComponent<Rigidbody>().velocity.x;
@@ -161,15 +159,11 @@ public class Char : MonoBehaviour
         }
         if (collision.transform.tag == "CubeEmpty")
         {
-            GameObject[] objSetObjs = default(GameObject[]);
-            var i = default(int);
-            var tLast = default(Transform);
-            var hit = default(RaycastHit);
-            objSetObjs = GameObject.FindGameObjectsWithTag("Bonus");
-            for (i = 0; i <= objSetObjs.Length - 1; i++)
+            GameObject[] objSetObjs = GameObject.FindGameObjectsWithTag("Bonus");
+            for (int i = 0; i <= objSetObjs.Length - 1; i++)
             {
-                tLast = collision.transform;
-                while (Physics.Raycast(tLast.transform.position, this.transform.up, out hit, 0.7f) && hit.transform.tag == "CubeEmpty")
+                Transform tLast = collision.transform;
+                while (Physics.Raycast(tLast.transform.position, this.transform.up, out RaycastHit hit, 0.7f) && hit.transform.tag == "CubeEmpty")
                 {
                     tLast = hit.transform;
                     if (Mathf.Abs(objSetObjs[i].transform.position.x - tLast.transform.position.x) <= 2)
@@ -229,7 +223,7 @@ public class Char : MonoBehaviour
             PlayerPrefs.SetInt("PlayerScore", iScore);
         }
         SetTextGameOver();
-        (txtGameOver.transform.parent as Transform).gameObject.active = true;
+        txtGameOver.transform.parent.gameObject.active = true;
     }
     public virtual void SetTextGameOver()
     {
@@ -292,8 +286,7 @@ public class Char : MonoBehaviour
     }
     public virtual void CreateRitual()
     {
-        int iCombo = default(int);
-        iCombo = CheckCombo();
+        int iCombo = CheckCombo();
         if (iCombo == 1)
         {
             iScore += 30;
@@ -310,8 +303,7 @@ public class Char : MonoBehaviour
     }
     public virtual int CheckCombo()
     {
-        int iTot = default(int);
-        iTot = iChicken + iBottle + iPopcorn;
+        int iTot = iChicken + iBottle + iPopcorn;
         if (iTot == 9)
         {
             return 3;
