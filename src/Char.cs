@@ -238,9 +238,9 @@ public class Char : MonoBehaviour
         }
         txtGameOver.text += "Press any key to restart.";
     }
-    public virtual bool ValidateBonus(Transform Bonus)
+    public virtual bool ValidateBonus(Transform tBonus)
     {
-        if (Bonus.transform.name.Contains("Chicken"))
+        if (tBonus.transform.name.Contains("Chicken"))
         {
             if (iChicken < 3)
             {
@@ -253,7 +253,7 @@ public class Char : MonoBehaviour
                 return false;
             }
         }
-        else if (Bonus.transform.name.Contains("Popcorn"))
+        else if (tBonus.transform.name.Contains("Popcorn"))
         {
             if (iPopcorn < 3)
             {
@@ -266,7 +266,7 @@ public class Char : MonoBehaviour
                 return false;
             }
         }
-        else if (Bonus.transform.name.Contains("Drink"))
+        else if (tBonus.transform.name.Contains("Drink"))
         {
             if (iBottle < 3)
             {
@@ -331,17 +331,17 @@ public class Char : MonoBehaviour
         iChicken = 0;
         iPopcorn = 0;
         iBottle = 0;
-        foreach (var ua in ArrayChicken)
+        foreach (var goChicken in ArrayChicken)
         {
-            ua.active = false;
+            goChicken.active = false;
         }
-        foreach (var ub in ArrayPopcorn)
+        foreach (var goPopcorn in ArrayPopcorn)
         {
-            ub.active = false;
+            goPopcorn.active = false;
         }
-        foreach (var uc in ArrayBottle)
+        foreach (var goBottle in ArrayBottle)
         {
-            uc.active = false;
+            goBottle.active = false;
         }
     }
     public virtual void Main() {}
