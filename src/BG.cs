@@ -4,7 +4,6 @@ using UnityEngine;
 public class BG : MonoBehaviour
 {
     public Transform tChar;
-    public BG() {}
     public virtual void Start()
     {
         tChar = GameObject.FindGameObjectWithTag("Player").transform;
@@ -16,5 +15,4 @@ public class BG : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    public virtual void Main() {}
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 public class Bonus : MonoBehaviour
 {
     public GameObject goPartic;
-    public Bonus() {}
     public virtual void Start()
     {
     }
@@ -19,5 +18,4 @@ public class Bonus : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    public virtual void Main() {}
 }

@@ -27,7 +27,6 @@ public class Char : MonoBehaviour
     public GameObject[] ArrayChicken;
     public GameObject[] ArrayBottle;
     public GameObject[] ArrayPopcorn;
-    public Char() {}
     public virtual void Start()
     {
         fLife = 100;
@@ -344,5 +343,4 @@ public class Char : MonoBehaviour
             goBottle.active = false;
         }
     }
-    public virtual void Main() {}
 }

@@ -5,7 +5,6 @@ public class Death : MonoBehaviour
 {
     public Transform tCharacter;
     public GameObject pnlThugLife;
-    public Death() {}
     public virtual void Start()
     {
     }
@@ -22,5 +21,4 @@ public class Death : MonoBehaviour
             pnlThugLife.active = true;
         }
     }
-    public virtual void Main() {}
 }

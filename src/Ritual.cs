@@ -7,7 +7,6 @@ public class Ritual : MonoBehaviour
     public GameObject[] ArrayChickenLocal;
     public GameObject[] ArrayBottleLocal;
     public GameObject[] ArrayPopcornLocal;
-    public Ritual() {}
     public virtual void Start()
     {
         tChar = GameObject.FindGameObjectWithTag("Player");
@@ -32,5 +31,4 @@ public class Ritual : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    public virtual void Main() {}
 }

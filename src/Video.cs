@@ -9,7 +9,6 @@ public class Video : MonoBehaviour
     public UnityEngine.UI.Text txtPress;
     public float fAlpha = 1;
     public bool bShow = true;
-    public Video() {}
     public virtual void Start()
     {
         (transform.GetComponent("Renderer") as Renderer).material.mainTexture = Movie;
@@ -50,5 +49,4 @@ public class Video : MonoBehaviour
             }
         }
     }
-    public virtual void Main() {}
 }
