@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs of shared/JOBS.md, played through the levels that the example builds, and the rules they rest on.
+// What the game does, played through the levels that the example builds, and the rules they rest on.
 public class GameTests : System.IDisposable
 {
     public GameTests()
